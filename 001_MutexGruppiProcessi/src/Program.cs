@@ -88,11 +88,11 @@ namespace MutexGruppiProcessi
         {
             for (int i = 0; i < 5; i++)
             {
-                Thread.Sleep(2000);
+                Thread.Sleep(RitardoStilista);
                 Console.WriteLine($"Lo stilista desidera creare un nuovo articolo.", i);
                 mutex.Wait();
                 Console.WriteLine($"Lo stilista si è messo al lavoro.", i);
-                Thread.Sleep(2000);
+                Thread.Sleep(DurataLavoroStilista);
                 moda++;
                 // Wraps the index so it stays within articoli: after "Cappotto grigio" (index 5)
                 // it returns to 0.
