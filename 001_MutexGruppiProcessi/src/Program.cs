@@ -89,9 +89,9 @@ namespace MutexGruppiProcessi
             for (int i = 0; i < 5; i++)
             {
                 Thread.Sleep(RitardoStilista);
-                Console.WriteLine($"Lo stilista desidera creare un nuovo articolo.", i);
+                Console.WriteLine($"Lo stilista desidera creare un nuovo articolo.");
                 mutex.Wait();
-                Console.WriteLine($"Lo stilista si è messo al lavoro.", i);
+                Console.WriteLine($"Lo stilista si è messo al lavoro.");
                 Thread.Sleep(DurataLavoroStilista);
                 moda++;
                 // Wraps the index so it stays within articoli: after "Cappotto grigio" (index 5)
